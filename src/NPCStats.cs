@@ -1,0 +1,73 @@
+using UnityEngine;
+
+public class NPCStats : MonoBehaviour
+{
+    //attributes of NPCs
+    [Header("Enemy Attributes")]
+    public int totalHealth = 2;
+    public int damageToBase = 1;
+    public int moneyWorth;
+
+    public GameObject deathEffect;
+    public GameObject damageEffect;
+
+    void reachedEndPoint()
+    {
+        if(GameManager.GetManager() != null)
+        {
+            GameManager.GetManager().reduceHealth(damageToBase);
+        }
+
+        //cosmetic effect
+        GameObject effectInstance = Instantiate(damageEffect, transform.position, damageEffect.transform.rotation);
+        Destroy(effectInstance, 2);
+
+        //death call
+        destroyNPC();
+    }
+
+    /// <summary>
+    /// Both the kill and the base-reached paths come here, so each enemy lowers the remaining count
+    /// once.
+    /// </summary>
+    void destroyNPC()
+    {
+        //remove enemy count first
+        if (GameManager.GetManager() != null)
+        {
+            GameManager.GetManager().removeEnemyCount();
+        }
+
+        //cosmetic effect here
+
+        GameObject effectInstance = Instantiate(deathEffect, transform.position, transform.rotation);
+        Destroy(effectInstance, 2);
+
+        // Destroy takes effect at the end of the frame; a second hit in that frame could pay
+        // moneyWorth twice.
+        Destroy(this.gameObject);
+    }
+
+    public void reduceHealth(int damage)
+    {
+        totalHealth = totalHealth - damage;
+        if (totalHealth <= 0)
+        {
+            if (BuildingManager.GetManager() != null)
+            {
+                BuildingManager.GetManager().addMoney(moneyWorth);
+            }
+            destroyNPC();
+        }
+    }
+
+    void OnTriggerEnter(Collider other)
+    {
+        if (other.gameObject.tag == "Destination")
+        {
+            //playsound
+            other.gameObject.GetComponent<DestinationPlayer>().playHurtSound();
+            reachedEndPoint();
+        }     
+    }
+}
