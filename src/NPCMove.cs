@@ -31,11 +31,11 @@ public class NPCMove : MonoBehaviour
         }
         else
         {
-            // When no destination was given, the tagged one is stored but no path is requested, so
-            // the agent stays where it is.
+            // When no destination was given, the agent walks to the tagged one.
             if (GameObject.FindGameObjectWithTag("Destination") != null)
             {
                 destination = GameObject.FindGameObjectWithTag("Destination").transform;
+                navMeshAgent.SetDestination(destination.position);
             }
             else
             {

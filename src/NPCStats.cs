@@ -43,15 +43,15 @@ public class NPCStats : MonoBehaviour
         GameObject effectInstance = Instantiate(deathEffect, transform.position, transform.rotation);
         Destroy(effectInstance, 2);
 
-        // Destroy takes effect at the end of the frame; a second hit in that frame could pay
-        // moneyWorth twice.
+        // Destroy takes effect at the end of the frame, so the enemy can still be hit in that frame.
         Destroy(this.gameObject);
     }
 
     public void reduceHealth(int damage)
     {
         totalHealth = totalHealth - damage;
-        if (totalHealth <= 0)
+        //only the hit that takes the health to zero pays, so a second hit in the same frame does not
+        if (totalHealth <= 0 && totalHealth + damage > 0)
         {
             if (BuildingManager.GetManager() != null)
             {
