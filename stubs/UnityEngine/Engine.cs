@@ -137,7 +137,7 @@ namespace UnityEngine
             obj.destroyed = true;
             obj.transform.SetParent(null);
             objects.Remove(obj);
-            repeats.RemoveAll(r => r.owner.gameObject == obj);
+            repeats.RemoveAll(r => ReferenceEquals(r.owner.gameObject, obj));
         }
 
         //every object of the scene is destroyed and the scene is built afresh
