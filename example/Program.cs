@@ -45,7 +45,7 @@ while (!Application.quitRequested && (line = Console.ReadLine()) != null)
             Input.scrollWheel = Number(argument);
             break;
         case "wait":
-            for (float waited = frame; waited < Number(argument); waited += frame)
+            for (float waited = frame, length = Number(argument); waited < length; waited += frame)
             {
                 Engine.Step(frame);
             }

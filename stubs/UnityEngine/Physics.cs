@@ -60,8 +60,9 @@ namespace UnityEngine
                 Vector3 toCentre = sphere.transform.position - ray.origin;
                 float along = Vector3.Dot(toCentre, ray.direction);
                 float square = sphere.radius * sphere.radius;
-                float aside = Vector3.Dot(toCentre, toCentre) - along * along;
-                if (Vector3.Dot(toCentre, toCentre) <= square || aside > square)
+                float apart = Vector3.Dot(toCentre, toCentre);
+                float aside = apart - along * along;
+                if (apart <= square || aside > square)
                 {
                     continue;
                 }
