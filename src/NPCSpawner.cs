@@ -158,8 +158,6 @@ public class NPCSpawner : MonoBehaviour
 
     void randomEnemyCycle()
     {
-        // Past the last wave the else branch still runs, so the counter rises and the wave effect
-        // keeps playing every waveInterval.
         if (currentWaveNPCNumber > 0 && currentWave <= randomWaves)
         {
             //each enemy has interval for spawn, code below 
@@ -173,7 +171,7 @@ public class NPCSpawner : MonoBehaviour
                 currentWaveNPCNumber--;
             }
         }
-        else
+        else if (currentWave < randomWaves)
         {
             //waves empty and time interval for new wave
             intervalTimer = intervalTimer + Time.deltaTime;
@@ -194,7 +192,7 @@ public class NPCSpawner : MonoBehaviour
         // Writes the destination onto the prefab itself, so every later copy of that prefab
         // carries it as well.
         NPCInstance.GetComponent<NPCMove>().destination = specificDestination;
-        Instantiate(NPCInstance, transform.position, transform.rotation);
+        NPCInstance = Instantiate(NPCInstance, transform.position, transform.rotation);
         OnEnemyCreate?.Invoke(this, new OnEnemyCreateEventArgs
         {
             npcObject = NPCInstance

@@ -17,6 +17,8 @@ public class NPCStats : MonoBehaviour
         {
             GameManager.GetManager().reduceHealth(damageToBase);
         }
+        //an enemy at the base is spent, so a hit later in the frame neither pays nor counts
+        totalHealth = 0;
 
         //cosmetic effect
         GameObject effectInstance = Instantiate(damageEffect, transform.position, damageEffect.transform.rotation);
@@ -50,7 +52,8 @@ public class NPCStats : MonoBehaviour
     public void reduceHealth(int damage)
     {
         totalHealth = totalHealth - damage;
-        //only the hit that takes the health to zero pays, so a second hit in the same frame does not
+        //only the hit that takes the health to zero pays, so a second hit in the same frame, or one
+        //after the enemy reached the base, does not
         if (totalHealth <= 0 && totalHealth + damage > 0)
         {
             if (BuildingManager.GetManager() != null)
@@ -63,7 +66,7 @@ public class NPCStats : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        if (other.gameObject.tag == "Destination")
+        if (other.gameObject.tag == "Destination" && totalHealth > 0)
         {
             //playsound
             other.gameObject.GetComponent<DestinationPlayer>().playHurtSound();

@@ -47,5 +47,7 @@ public class SeekTarget : MonoBehaviour
     public void setTarget(Transform givenTarget)
     {
         target = givenTarget;
+        //the launch in Start goes toward the target
+        direction = target.position - transform.position;
     }
 }

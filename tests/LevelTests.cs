@@ -135,19 +135,19 @@ public class LevelTests
     {
         Transform destination = GameObject.FindGameObjectWithTag("Destination").transform;
         NPCSpawner[] spawners = Spawners();
-        int created = 0;
+        List<GameObject> created = new List<GameObject>();
         foreach (NPCSpawner spawner in spawners)
         {
             Delegate raised = (Delegate)typeof(NPCSpawner).GetField("OnEnemyCreate", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(spawner);
             Assert.Contains(raised.GetInvocationList(), d => d.Target is BuildingManager);
-            spawner.OnEnemyCreate += (sender, e) => created++;
+            spawner.OnEnemyCreate += (sender, e) => created.Add(e.npcObject);
         }
         Assert.Contains(Effects(), e => e.transform.position.Equals(spawners.Single(s => !s.usingRandomWaves).transform.position));
         Run(1.1f);
         Assert.Equal(2, All<NPCStats>().Length);
         Run(1);
-        Assert.Equal(4, created);
-        Assert.Equal(4, All<NPCStats>().Length);
+        Assert.Equal(4, created.Count);
+        Assert.True(created.ToHashSet().SetEquals(All<NPCStats>().Select(n => n.gameObject)));
         Assert.All(All<NPCMove>(), m => Assert.Same(destination, m.destination));
     }
 
@@ -164,8 +164,8 @@ public class LevelTests
         scripted.OnEnemyCreate += (sender, e) => names.Add(e.npcObject.name);
         random.OnEnemyCreate += (sender, e) => times.Add(now);
         Run(20, () => (now += frame) < 0);
-        Assert.Equal(new[] { "Grunt", "Grunt", "Runner" }, names.Take(3).OrderBy(n => n));
-        Assert.Equal(new[] { "Boss", "Brute", "Grunt", "Runner" }, names.Skip(3).OrderBy(n => n));
+        Assert.Equal(new[] { "Grunt(Clone)", "Grunt(Clone)", "Runner(Clone)" }, names.Take(3).OrderBy(n => n));
+        Assert.Equal(new[] { "Boss(Clone)", "Brute(Clone)", "Grunt(Clone)", "Runner(Clone)" }, names.Skip(3).OrderBy(n => n));
         Assert.Equal(6, times.Count);
         Assert.Equal(1, times[1] - times[0], 0.05);
         Assert.Equal(3, times[3] - times[2], 0.05);
@@ -241,7 +241,7 @@ public class LevelTests
         blocked.GetComponent<SeekTarget>().setTarget(enemy.transform);
         GameObject orphan = UnityEngine.Object.Instantiate(projectile, new Vector3(10, 0, 18), Quaternion.identity);
         orphan.GetComponent<SeekTarget>().setTarget(wall.transform);
-        UnityEngine.Object.Destroy(wall, 0.5f);
+        UnityEngine.Object.Destroy(wall, 0.25f);
         Run(2);
         Assert.True(blocked == null);
         Assert.True(orphan == null);
@@ -261,6 +261,18 @@ public class LevelTests
         Assert.Equal(500 + enemy.moneyWorth, Money);
         Assert.Equal(12, Game.GetEnemiesCount());
         Assert.Equal(effects + 1, Effects().Length);
+        //one is killed before it meets the base, the other is shot as it meets the base
+        NPCStats killed = Place(Spawners()[0].NPCTypes[0], new Vector3(1, 0, 0), 0).GetComponent<NPCStats>();
+        killed.reduceHealth(killed.totalHealth);
+        NPCStats reaching = Place(Spawners()[0].NPCTypes[0], new Vector3(-1, 0, 0), 0).GetComponent<NPCStats>();
+        reaching.tag = "Enemy";
+        reaching.totalHealth = 1;
+        GameObject projectile = BuildingManager.GetManager().turretListS[0].GetComponent<BulletFire>().projectile;
+        UnityEngine.Object.Instantiate(projectile, reaching.transform.position, Quaternion.identity).GetComponent<SeekTarget>().setTarget(reaching.transform);
+        Run(frame);
+        Assert.Equal(9, Game.GetPlayerHealth());
+        Assert.Equal(10, Game.GetEnemiesCount());
+        Assert.Equal(500 + enemy.moneyWorth + killed.moneyWorth, Money);
     }
 
     [Fact]
