@@ -147,6 +147,7 @@ public class LevelTests
         Assert.Equal(2, All<NPCStats>().Length);
         Run(1);
         Assert.Equal(4, created.Count);
+        Assert.Equal(4, All<NPCStats>().Length);
         Assert.True(created.ToHashSet().SetEquals(All<NPCStats>().Select(n => n.gameObject)));
         Assert.All(All<NPCMove>(), m => Assert.Same(destination, m.destination));
     }
