@@ -65,7 +65,7 @@ public class BulletFire : MonoBehaviour
     {
         foreach (Transform fireP in firePoints)
         {
-            GameObject firedProjectile = (GameObject)Instantiate(projectile, fireP.position, fireP.rotation);
+            GameObject firedProjectile = Instantiate(projectile, fireP.position, fireP.rotation);
             // Each fire point spawns its own projectile, and the projectile prefab must carry
             // SeekTarget.
             firedProjectile.GetComponent<SeekTarget>().setTarget(target.transform);
