@@ -110,9 +110,9 @@ public class GameManager : MonoBehaviour
         enemiesRemaining = enemiesRemaining + given;
     }
 
-    public void reduceHealth(int variable) 
+    public void reduceHealth(int damage)
     {
-        playerHealth = playerHealth - variable;
+        playerHealth = playerHealth - damage;
         // Health is floored at 0 so the display never shows a negative value.
         if(playerHealth <= 0)
         {
