@@ -98,12 +98,12 @@ public class AimAtTarget : MonoBehaviour
         {
             // With two or more fire points the ray starts from their average, e.g. points at x=1
             // and x=3 give a start at x=2.
-            Vector3 temp = new Vector3(0,0);
+            Vector3 firePointSum = new Vector3(0,0);
             foreach (Transform fireP in firePoints)
             {
-                temp = temp + new Vector3(fireP.transform.position.x, fireP.transform.position.y, fireP.transform.position.z);
+                firePointSum = firePointSum + new Vector3(fireP.transform.position.x, fireP.transform.position.y, fireP.transform.position.z);
             }
-            activeFirePoint = temp / firePoints.Count;
+            activeFirePoint = firePointSum / firePoints.Count;
         } else
         {
             // Throws if the turret has no child tagged "FirePoint", since the list is then empty.

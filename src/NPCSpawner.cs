@@ -111,12 +111,12 @@ public class NPCSpawner : MonoBehaviour
 
                 // A random queued entry is spawned, so enemy types within one wave come out in
                 // mixed order.
-                GameObject myObject = queuedWaveNPC[Random.Range(0, queuedWaveNPC.Count)];
-                createSpecificNPC(myObject);
+                GameObject queuedNPC = queuedWaveNPC[Random.Range(0, queuedWaveNPC.Count)];
+                createSpecificNPC(queuedNPC);
 
                 // Removes one matching entry; the queue holds prefab references, so duplicates are
                 // interchangeable.
-                queuedWaveNPC.Remove(myObject);
+                queuedWaveNPC.Remove(queuedNPC);
             }
         }
         else
